@@ -24,10 +24,16 @@ namespace MidasWeb.Tests
             Directory.Delete(folder, true);
         }
 
-        // Runs the program as a user's command does and returns the one line of its answer file
-        private static string Run(params string[] args)
+        // Runs the program as a user's command does
+        private static void Start(params string[] args)
         {
             typeof(Password).Assembly.EntryPoint.Invoke(null, new object[] { args });
+        }
+
+        // Returns the one line of the answer file that the run writes
+        private static string Run(params string[] args)
+        {
+            Start(args);
             return Assert.Single(File.ReadAllLines("MidasWeb_acc.txt"));
         }
 
@@ -60,10 +66,9 @@ namespace MidasWeb.Tests
         [Fact]
         public void NothingIsWrittenWithoutAccountPasswordOrThreeArguments()
         {
-            foreach (var args in new[] { new[] { "0", "", "pw" }, new[] { "0", "acc", "" }, new[] { "0", "acc" } })
-            {
-                typeof(Password).Assembly.EntryPoint.Invoke(null, new object[] { args });
-            }
+            Start("0", "", "pw");
+            Start("0", "acc", "");
+            Start("0", "acc");
             Assert.Empty(Directory.GetFiles(folder));
         }
     }
