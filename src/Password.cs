@@ -13,8 +13,8 @@ namespace MidasWeb
         /// "SALT|num_iter|hash"
         /// </summary>
         /// <param name="password">Password in chiaro</param>
-        /// <param name="iterations">Numero di ripetizioni all'interno del ciclo di hash, default 1000</param>
-        public static string Generate(string password, int iterations = 1000)
+        /// <param name="iterations">Numero di ripetizioni all'interno del ciclo di hash, default 1300000</param>
+        public static string Generate(string password, int iterations = 1300000)
         {
             // The salt and the hash are both 24 bytes, so each Base64 field is 32 characters long.
             byte[] bSalt = new byte[24];
@@ -24,7 +24,7 @@ namespace MidasWeb
             // same inputs always give the same 24 bytes.
             var bHash = new Rfc2898DeriveBytes(password, bSalt, iterations).GetBytes(24);
 
-            // With 1000 iterations the result is 32 + 1 + 4 + 1 + 32 = 70 characters.
+            // With 1300000 iterations the result is 32 + 1 + 7 + 1 + 32 = 73 characters.
             return Convert.ToBase64String(bSalt) + "|" + iterations.ToString() + "|" + Convert.ToBase64String(bHash);
         }
 

@@ -41,7 +41,7 @@ namespace MidasWeb.Tests
         public void GenerateWritesSaltIterationsHashThatVerifies()
         {
             var line = Run("0", "acc", "pw");
-            Assert.Matches(@"^[A-Za-z0-9+/]{32}\|1000\|[A-Za-z0-9+/]{32}$", line);
+            Assert.Matches(@"^[A-Za-z0-9+/]{32}\|1300000\|[A-Za-z0-9+/]{32}$", line);
             Assert.Equal("SI", Run("1", "acc", "pw", line));
             Assert.NotEqual(line, Run("0", "acc", "pw"));
         }
