@@ -9,21 +9,21 @@ namespace MidasWeb
         {
             // args
             // 0: Modalita 0: genera password  1: controlla password
-            // 1: assylong
+            // 1: account
             // 2: password in chiaro
             // [3: in caso di modalità 1, password salvata nel database]
             if (args.Length > 2)
             {
                 // Any mode other than "1" generates a new hash.
                 var verify = args[0] == "1";
-                string assylong = args[1];
+                string account = args[1];
                 string currPass = args[2];
 
-                if (!String.IsNullOrEmpty(assylong) && !String.IsNullOrEmpty(currPass))
+                if (!String.IsNullOrEmpty(account) && !String.IsNullOrEmpty(currPass))
                 {
                     // The file is created, or overwritten, in the working directory, one per
                     // account key.
-                    using (var writer = new StreamWriter(Path.Combine(Environment.CurrentDirectory, "MidasWeb_" + assylong + ".txt")))
+                    using (var writer = new StreamWriter(Path.Combine(Environment.CurrentDirectory, "MidasWeb_" + account + ".txt")))
                     {
                         if (verify)
                         {
