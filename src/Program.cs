@@ -30,7 +30,7 @@ namespace MidasWeb
                             var passwordDb = args.Length > 3 ? args[3] : "";
                             bool bValid = false;
                             // almeno 30 caratteri (la lunghezza minima dovrebebe essere attorno ai 36)
-                            if (!String.IsNullOrEmpty(passwordDb) && passwordDb?.Length > 30)
+                            if (!String.IsNullOrEmpty(passwordDb) && passwordDb.Length > 30)
                             {
                                 bValid = Password.IsValid(currPass, passwordDb);
                             }
